@@ -38,6 +38,7 @@ namespace CertImportTool.Tests
 			try {
 				ListView list = Ui.List(form);
 				Assert.True(list.Items.Count > 1);
+				string header = list.Columns[2].Text;
 
 				Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(2));
 				List<DateTime> dates = list.Items.Cast<ListViewItem>().Select(item => DateTime.Parse(item.SubItems[2].Text)).ToList();
@@ -54,7 +55,7 @@ namespace CertImportTool.Tests
 				List<string> names = list.Items.Cast<ListViewItem>().Select(item => item.Text).ToList();
 				Assert.Equal(names.OrderBy(name => name, StringComparer.CurrentCulture), names);
 				Assert.EndsWith("▲", list.Columns[0].Text);
-				Assert.Equal("Expiration Date", list.Columns[2].Text);
+				Assert.Equal(header, list.Columns[2].Text);
 			} finally {
 				form.Close();
 			}
