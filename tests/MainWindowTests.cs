@@ -39,14 +39,15 @@ namespace CertImportTool.Tests
 				ListView list = Ui.List(form);
 				Assert.True(list.Items.Count > 1);
 				string header = list.Columns[2].Text;
+				Func<List<DateTime>> readDates = () => list.Items.Cast<ListViewItem>().Select(item => DateTime.Parse(item.SubItems[2].Text)).ToList();
 
 				Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(2));
-				List<DateTime> dates = list.Items.Cast<ListViewItem>().Select(item => DateTime.Parse(item.SubItems[2].Text)).ToList();
+				List<DateTime> dates = readDates();
 				Assert.Equal(dates.OrderBy(date => date), dates);
 				Assert.EndsWith("▲", list.Columns[2].Text);
 
 				Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(2));
-				dates = list.Items.Cast<ListViewItem>().Select(item => DateTime.Parse(item.SubItems[2].Text)).ToList();
+				dates = readDates();
 				Assert.Equal(dates.OrderByDescending(date => date), dates);
 				Assert.EndsWith("▼", list.Columns[2].Text);
 
