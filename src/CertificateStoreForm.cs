@@ -301,7 +301,8 @@ namespace CertImportTool
 		private void Import_button_Click(object sender, EventArgs e)
 		{
 			try {
-				OpenFileDialog ofd = new OpenFileDialog();			
+				// Both dialogs are disposed when the method leaves their block.
+				using OpenFileDialog ofd = new OpenFileDialog();			
 				ofd.Filter = string.Format("{0}(*.pfx;)|*.pfx;|{1}(*.cer;*.crt)|*.cer;*.crt|{2}(*.*)|*.*",
 					TorvidexLocalize.Instance.Loc("Personal Information Exchange"),
 					TorvidexLocalize.Instance.Loc("X.509 Certificate"),
@@ -313,7 +314,7 @@ namespace CertImportTool
 					// The extension is compared case-insensitively. Only .pfx asks for a password;
 					// anything else is loaded as a certificate file.
 					if (Path.GetExtension(ofd.FileName).ToLowerInvariant() == ".pfx") {
-						PasswordforPFXDialog dlg = new PasswordforPFXDialog();
+						using PasswordforPFXDialog dlg = new PasswordforPFXDialog();
 						// Cancelling the password dialog imports nothing.
 						if (dlg.ShowDialog() != DialogResult.OK) {
 							return;

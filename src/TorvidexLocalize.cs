@@ -356,7 +356,8 @@ namespace CertImportTool {
 			
 			//1エントリを抜き出してチェック
 			int linenumber = 0;
-			using (System.IO.StringReader loc = new System.IO.StringReader(locSource)) {
+			// An empty line is added at the end so the last entry is checked as well.
+			using (System.IO.StringReader loc = new System.IO.StringReader(locSource+"\r\n\r\n")) {
 				while (loc.Peek() > -1) {
 					linenumber++;
 					string retVal_loc = loc.ReadLine();
@@ -548,7 +549,9 @@ namespace CertImportTool {
 									// the line, e.g. "12行目:German=&Datei", rather than to text
 									// elsewhere in it.
 									if(doublecheck.Contains("行目:"+encode)) {
-										if(doublecheck.Contains("&")) {
+										// A line ending with its first '&' has no access key; the
+										// ampersand check reports it.
+										if(doublecheck.Contains("&") && doublecheck.IndexOf("&") < doublecheck.Length-1) {
 											lstDoubleQueryCheck.Add(doublecheck);
 										}
 									}

@@ -114,6 +114,8 @@ namespace CertImportTool.Tests
 			Assert.Contains("アクセスキー &O が重複しています", loc.LocFileDialogAccessKeyCheck());
 			Load(string.Format(section, "閉じる(&C)"), 1041);
 			Assert.DoesNotContain("重複", loc.LocFileDialogAccessKeyCheck());
+			Load(string.Format(section, "閉じる&"), 1041);
+			Assert.DoesNotContain("重複", loc.LocFileDialogAccessKeyCheck());
 		}
 	}
 }
