@@ -228,52 +228,52 @@ namespace CertImportTool {
 			//LANG_ENGLISH 英語
 			if ( primaryLangID == 0x09 )
 			{
-				retVal = 1033;
+				retVal = (int)LCID.English_UnitedStates;
 			}
 			//LANG_DUTCH オランダ語
 			else if ( primaryLangID == 0x13 )
 			{
-				retVal = 1043;
+				retVal = (int)LCID.Dutch_Standard;
 			}
 			//LANG_ITALIAN イタリア語
 			else if ( primaryLangID == 0x10 )
 			{
-				retVal = 1040;
+				retVal = (int)LCID.Italian_Standard;
 			}
 			//LANG_GERMAN ドイツ語
 			else if ( primaryLangID == 0x07 )
 			{
-				retVal = 1031;
+				retVal = (int)LCID.German_Standard;
 			}
 			//LANG_FRENCH フランス語
 			else if ( primaryLangID == 0x0C )
 			{
-				retVal = 1036;
+				retVal = (int)LCID.French_Standard;
 			}
 			//LANG_SPANISH スペイン語
 			else if ( primaryLangID == 0x0A )
 			{
-				retVal = 1034;
+				retVal = (int)LCID.Spanish_TraditionalSort;
 			}
 			//LANG_SWEDISH スウェーデン語
 			else if ( primaryLangID == 0x1D )
 			{
-				retVal = 1053;
+				retVal = (int)LCID.Swedish;
 			}
 			//LANG_PORTUGUESE ポルトガル語
 			else if ( primaryLangID == 0x16 )
 			{
-				retVal = 1046;
+				retVal = (int)LCID.Portuguese_Brazil;
 			}
 			//LANG_KOREAN 韓国語
 			else if ( primaryLangID == 0x12 )
 			{
-				retVal = 1042;
+				retVal = (int)LCID.Korean;
 			}
 			//LANG_ROMANIAN ルーマニア語
 			else if ( primaryLangID == 0x18 )
 			{
-				retVal = 1048;
+				retVal = (int)LCID.Romanian;
 			}
 			
 			return retVal;
