@@ -542,13 +542,13 @@ namespace CertImportTool {
 						bool beforecheckflag = false;
 						//重複チェック
 						if(lstOutput.Count > 0) {
-							foreach(string encode in lstLangID) {
+							foreach(string langID in lstLangID) {
 								//一つのフォーム内で文字列の重複チェック
 								foreach( string doublecheck in lstOutput) {
 									// Matching "行目:"+language ties the language to the start of
 									// the line, e.g. "12行目:German=&Datei", rather than to text
 									// elsewhere in it.
-									if(doublecheck.Contains("行目:"+encode)) {
+									if(doublecheck.Contains("行目:"+langID)) {
 										// A line ending with its first '&' has no access key; the
 										// ampersand check reports it.
 										if(doublecheck.Contains("&") && doublecheck.IndexOf("&") < doublecheck.Length-1) {
