@@ -284,7 +284,7 @@ namespace CertImportTool
 		private void listView1_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
 		{
 			try {
-				// リストビュー項目ソーラーの列を設定
+				// リストビュー項目ソーターの列を設定
 				listViewItemSorter.Column = e.Column;
 				// 項目をソートします。
 				listView1.ListViewItemSorter = listViewItemSorter;

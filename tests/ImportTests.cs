@@ -21,7 +21,7 @@ namespace CertImportTool.Tests
 			return list.SelectedItems.Count == 1 ? list.SelectedItems[0].SubItems[3].Text : null;
 		}
 
-		// The .cer is the job; the .pfx goes through the password dialog.
+		// The .cer is imported as it is; the .pfx goes through the password dialog.
 		[Theory]
 		[InlineData("valid.cer", null)]
 		[InlineData("valid.pfx", "secret")]
